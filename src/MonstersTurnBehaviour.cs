@@ -1,0 +1,19 @@
+using TALVADOR;
+using UnityEngine;
+
+public class MonstersTurnBehaviour : StateMachineBehaviour
+{
+    public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        // Spawning before moving means a new monster also steps one column left on the turn it
+        // appears.
+        MonsterSpawner monsterSpawner = animator.GetComponent<MonsterSpawner>();
+        monsterSpawner.Spawn();
+        monsterSpawner.Move();
+
+        // The state exits as soon as it is entered; the turn is resolved synchronously here.
+        animator.SetTrigger("next");
+    }
+
+
+}
