@@ -220,6 +220,8 @@ public class GridSystem : MonoBehaviour
     
     void CreateCell(int x, int y, int i)
     {
+        Cell cell = Instantiate(cellPrefab, this.transform.position + new Vector3(x, y, 0), Quaternion.identity, this.transform);
+        cell.grid = this;
     }
 
 

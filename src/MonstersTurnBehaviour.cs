@@ -7,7 +7,7 @@ public class MonstersTurnBehaviour : StateMachineBehaviour
     {
         // Spawning before moving means a new monster also steps one column left on the turn it
         // appears.
-        MonsterSpawner monsterSpawner = animator.GetComponent<MonsterSpawner>();
+        MonstersGrid monsterSpawner = animator.GetComponent<MonstersGrid>();
         monsterSpawner.Spawn();
         monsterSpawner.Move();
 
