@@ -181,6 +181,8 @@ namespace UnityEngine
             touching.Clear();
             hovered = null;
             Time.time = 0;
+            Input.mouseDown = false;
+            Input.buttonsDown.Clear();
         }
 
         /// <summary>Runs one frame of Time.deltaTime, in Unity's order.</summary>

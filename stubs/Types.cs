@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 left => new Vector3(-1, 0, 0);
-        public static Vector3 forward => new Vector3(0, 0, 1);
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => a + b * -1;
@@ -118,11 +117,12 @@ namespace UnityEngine
     /// <summary>A unit box round its object, for 2D triggers.</summary>
     public class Collider2D : Component { }
 
+    /// <summary>A ray along +z, as the camera casts them.</summary>
     public struct Ray
     {
-        public Vector3 origin, direction;
+        public Vector3 origin;
 
-        public Ray(Vector3 origin, Vector3 direction) => (this.origin, this.direction) = (origin, direction);
+        public Ray(Vector3 origin) => this.origin = origin;
     }
 
     public struct RaycastHit
@@ -135,7 +135,7 @@ namespace UnityEngine
         public static Camera main => Engine.Active<Camera>().FirstOrDefault();
 
         /// <summary>One screen unit to one world unit: the ray runs along +z through world (x, y).</summary>
-        public Ray ScreenPointToRay(Vector3 pos) => new Ray(new Vector3(pos.x, pos.y, transform.position.z), Vector3.forward);
+        public Ray ScreenPointToRay(Vector3 pos) => new Ray(new Vector3(pos.x, pos.y, transform.position.z));
     }
 
     public static class Physics
