@@ -12,17 +12,13 @@ namespace UnityEngine
     {
         public string name;
 
-        public static T Instantiate<T>(T original) where T : Object => Copy(original, null);
+        public static T Instantiate<T>(T original) where T : Object => Copy(original, null, null);
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            T copy = Copy(original, parent);
-            (copy as GameObject ?? (copy as Component).gameObject).transform.position = position;
-            return copy;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object =>
+            Copy(original, parent, position);
 
         // Copies the hierarchy with its components; references into it point at the copies.
-        static T Copy<T>(T original, Transform parent) where T : Object
+        static T Copy<T>(T original, Transform parent, Vector3? position) where T : Object
         {
             var map = new Dictionary<Object, Object>();
             GameObject copy = Clone(original as GameObject ?? (original as Component).gameObject, map);
@@ -32,6 +28,8 @@ namespace UnityEngine
                         if (f.GetValue(c) is Object o && map.TryGetValue(o, out var mapped))
                             f.SetValue(c, mapped);
             copy.transform.SetParent(parent, false);
+            if (position != null)
+                copy.transform.position = position.Value;
             return (T)map[original];
         }
 
