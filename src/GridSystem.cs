@@ -209,8 +209,8 @@ public class GridSystem : MonoBehaviour
         int y = (int)cell.localPosition.y;
         int spot = FindNextX(y);
 
-        // si on est pas au bout
-        if(spot < width-1 && cells[spot+1,y].orb == orbPreview)
+        // si on est pas au bout et que l'orb est sur cette ligne, elle glisse d'un cran a droite
+        if(spot < width-1 && (int)orbPreview.cell.transform.localPosition.y == y)
         {
             spot += 1;
         }
