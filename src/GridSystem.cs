@@ -32,13 +32,13 @@ public class GridSystem : MonoBehaviour
         // height, e.g. with height 10, child 23 is (2, 3). There must be at least width * height
         // child cells.
         this.cells = new Cell[width, height];
-        Cell[] cellsPrefabs = GetComponentsInChildren<Cell>();
+        Cell[] childCells = GetComponentsInChildren<Cell>();
 
         for (int x = 0, i = 0; x < width; x++)
         {
             for (int y = 0; y < height; y++, i++)
             {
-                this.cells[x, y] = cellsPrefabs[i];
+                this.cells[x, y] = childCells[i];
             }
         }
 
@@ -46,9 +46,9 @@ public class GridSystem : MonoBehaviour
 
     public void CreateGrid()
     {
-        Cell[] cellsPrefabs = GetComponentsInChildren<Cell>();
+        Cell[] childCells = GetComponentsInChildren<Cell>();
 
-        foreach(var cell in cellsPrefabs)
+        foreach(var cell in childCells)
         {
             DestroyImmediate(cell.gameObject);
         }

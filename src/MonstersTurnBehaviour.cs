@@ -7,9 +7,9 @@ public class MonstersTurnBehaviour : StateMachineBehaviour
     {
         // Spawning before moving means a new monster also steps one column left on the turn it
         // appears.
-        MonstersGrid monsterSpawner = animator.GetComponent<MonstersGrid>();
-        monsterSpawner.Spawn();
-        monsterSpawner.Move();
+        MonstersGrid monstersGrid = animator.GetComponent<MonstersGrid>();
+        monstersGrid.Spawn();
+        monstersGrid.Move();
 
         // The state exits as soon as it is entered; the turn is resolved synchronously here.
         animator.SetTrigger("next");
