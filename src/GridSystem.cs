@@ -246,7 +246,7 @@ public class GridSystem : MonoBehaviour
 
         Cell oldCell = selectedOrb.cell;
         RemoveOrbOnLine(selectedOrb);
-        AddOrbOnLine(selectedOrb, (int)targetCell.transform.localPosition.y);
+        AddOrbOnLine(selectedOrb, cellY);
         // Dropping an orb back where it was spends no action and checks no combos.
         if(oldCell != selectedOrb.cell)
         {
