@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Each job played through the scene as the example builds it, with seed 1. Its board at start:
+// The game played through the scene as the example builds it, with seed 1. Its board at start:
 // 9 . . . F W W      5 . . . . . .      1 . . W W F W
 // 8 . . . . F W      4 . . . . F F      0 . . . . E W
 // 7 . F E W E E      3 . . E F E E
